@@ -133,7 +133,7 @@ public class GameTests {
 		GameObject big = (GameObject)Object.Instantiate(ps.spreader,new Vector3(0,-5,0.8f),Quaternion.identity);
 		GameObject small = (GameObject)Object.Instantiate(big.GetComponent<SpreaderScript>().smallone,new Vector3(0,-5,0.9f),Quaternion.identity);
 		Run(5);
-		Assert.Equal(new[] { 1, 1 },new[] { "RootPiece(Clone)", "RootPiece2(Clone)" }.Select(name => Engine.scene.Count(obj => obj.name == name)));
+		Assert.Equal(new[] { 1, 1 },new[] { "RootPiece(Clone)", "RootPiece2(Clone)" }.Select(Program.Count));
 		Run(44);
 		Assert.Contains(small,Engine.scene);
 		Run(1);
@@ -142,7 +142,7 @@ public class GameTests {
 		Assert.Contains(big,Engine.scene);
 		Run(1);
 		Assert.DoesNotContain(big,Engine.scene);
-		Assert.Equal(20,Engine.scene.Count(obj => obj.name == "RootPiece(Clone)"));
+		Assert.Equal(20,Program.Count("RootPiece(Clone)"));
 	}
 
 	[Fact]

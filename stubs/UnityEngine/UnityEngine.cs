@@ -289,14 +289,14 @@ public static class Engine {
 		foreach(GameObject obj in objs)
 		{
 			Rigidbody2D body = obj.rigidbody2D;
-			if(body != null && !body.isKinematic)
-			{
-				float damp = 1 / (1 + dt * body.drag);
-				body.velocity = new Vector2((body.velocity.x + body.force.x * dt) * damp,(body.velocity.y + body.force.y * dt) * damp);
-				obj.transform.position = obj.transform.position + new Vector3(body.velocity.x * dt,body.velocity.y * dt,0);
-			}
 			if(body != null)
 			{
+				if(!body.isKinematic)
+				{
+					float damp = 1 / (1 + dt * body.drag);
+					body.velocity = new Vector2((body.velocity.x + body.force.x * dt) * damp,(body.velocity.y + body.force.y * dt) * damp);
+					obj.transform.position = obj.transform.position + new Vector3(body.velocity.x * dt,body.velocity.y * dt,0);
+				}
 				body.force = new Vector2(0,0);
 			}
 		}
