@@ -124,6 +124,10 @@ public class GameTests {
 		Assert.True(drops.Count > 15 && sides.Count > 2);
 		Assert.All(drops.Skip(1).Zip(drops),pair => Assert.Equal(10,pair.First - pair.Second));
 		Assert.Equal(sides.Select((side, i) => i % 2 == 0 ? 1.0 : -1.0),sides.Select(side => System.Math.Round(side,3)));
+		Run(500);
+		int pieces = Program.Count("RootPiece");
+		Run(100);
+		Assert.True(cs.gamestarted && pieces == Program.Count("RootPiece"));
 	}
 
 	[Fact]
