@@ -296,7 +296,10 @@ public static class Engine {
 					float damp = 1 / (1 + dt * body.drag);
 					body.velocity = new Vector2((body.velocity.x + body.force.x * dt) * damp,(body.velocity.y + body.force.y * dt) * damp);
 					// Slower than 0.01 a second, a body comes to rest, as Unity's physics lets it sleep.
-					body.velocity = body.velocity * (body.velocity.magnitude < 0.01f ? 0 : 1);
+					if(body.velocity.magnitude < 0.01f)
+					{
+						body.velocity = new Vector2(0,0);
+					}
 					obj.transform.position = obj.transform.position + new Vector3(body.velocity.x * dt,body.velocity.y * dt,0);
 				}
 				body.force = new Vector2(0,0);
