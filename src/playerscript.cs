@@ -85,17 +85,17 @@ public class PlayerScript : MonoBehaviour {
 				// A quarter of root pieces also spawn a side spreader, at z 0.8.
 				if(Random.value < 0.25f)
 				{
-					GameObject spshit = Instantiate(spreader,new Vector3(transform.position.x,transform.position.y, 0.8f),transform.rotation) as GameObject;
+					GameObject newspreader = Instantiate(spreader,new Vector3(transform.position.x,transform.position.y, 0.8f),transform.rotation) as GameObject;
 					
 					// Alternates sides so consecutive spreaders branch left then right.
 					if(spawnleft == true)
 					{
-						spshit.transform.Rotate(Vector3.back,-90);
+						newspreader.transform.Rotate(Vector3.back,-90);
 						spawnleft = false;
 					}
 					else
 					{
-						spshit.transform.Rotate(Vector3.back,90);
+						newspreader.transform.Rotate(Vector3.back,90);
 						spawnleft = true;
 					}
 				}

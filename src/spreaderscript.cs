@@ -77,16 +77,16 @@ public class SpreaderScript : MonoBehaviour {
 			}
 			else if(Random.value < 0.05)
 			{
-				GameObject spshit = Instantiate(smallone,new Vector3(transform.position.x,transform.position.y, 0.9f),transform.rotation) as GameObject;
+				GameObject newspreader = Instantiate(smallone,new Vector3(transform.position.x,transform.position.y, 0.9f),transform.rotation) as GameObject;
 					
 				if(spawnleft == true)
 				{
-					spshit.transform.Rotate(Vector3.back,-90);
+					newspreader.transform.Rotate(Vector3.back,-90);
 					spawnleft = false;
 				}
 				else
 				{
-					spshit.transform.Rotate(Vector3.back,90);
+					newspreader.transform.Rotate(Vector3.back,90);
 					spawnleft = true;
 				}
 			}
