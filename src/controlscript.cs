@@ -33,10 +33,7 @@ public class ControlScript : MonoBehaviour {
 		// Small positive z, 0.1 to 0.2.
 		float tmpz = (Random.value * 0.1f) + 0.1f;
 		
-		Vector3 generated = new Vector3(tmpx,tmpy,tmpz);
-		
-		
-		return generated;
+		return new Vector3(tmpx,tmpy,tmpz);
 	}
 	
 	public void BuildLevel()
