@@ -121,7 +121,7 @@ public class ControlScript : MonoBehaviour {
 			}
 		}
 		
-		// Space does nothing during play; neither win nor loss also leaves it without effect.
+		// Space does nothing during play; on the title or level screen it only refills the meter.
 		if(Input.GetKeyDown ("space") && gamestarted == false)
 		{
 			// Refills the meter display to its full width of 15 before the new level.
